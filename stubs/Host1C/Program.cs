@@ -69,7 +69,15 @@ namespace Host1C
 	public class AppDispatch
 	{
 		[IndexerName("NewObject")]
-		public object this[string kind] => new PlatformObject(kind);
+		public object this[string kind] => Handed(new PlatformObject(kind));
+
+		// A value is handed out as over COM, with a reference for the receiver: Объект1С releases one
+		// when it is finalised, and Mono crashes when that is the first, made on its finalizer thread.
+		internal static T Handed<T>(T value)
+		{
+			Marshal.GetIDispatchForObject(value);
+			return value;
+		}
 	}
 
 	public class PlatformObject
@@ -81,7 +89,7 @@ namespace Host1C
 			this.kind = kind;
 		}
 
-		public MetadataObject Метаданные() => new MetadataObject(kind);
+		public MetadataObject Метаданные() => AppDispatch.Handed(new MetadataObject(kind));
 	}
 
 	public class MetadataObject
@@ -93,9 +101,9 @@ namespace Host1C
 			this.kind = kind;
 		}
 
-		public string Имя => kind.Substring(kind.IndexOf('.') + 1);
+		public string Имя => AppDispatch.Handed(kind.Substring(kind.IndexOf('.') + 1));
 
-		public string ПолноеИмя() => kind;
+		public string ПолноеИмя() => AppDispatch.Handed(kind);
 	}
 
 	public class Platform
