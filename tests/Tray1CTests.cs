@@ -222,15 +222,17 @@ namespace Drarolor.Tests
 		[Test]
 		public void PopupMessage_ShowsTextAndLinkAndClosesOnTheLinkOrAfterTimeout()
 		{
-			Run("ВсплывающееСообщение(\"Текст\", \"Заголовок\", 1, \"e1c://ссылка\")");
-			Popup popup = Popups().Single();
+			Run("ВсплывающееСообщение(\"Текст\", \"Заголовок\", 1, \"e1c://ссылка\")", "ВсплывающееСообщение(\"Ещё\", \"\", 1, \"\")");
+			Popup popup = Popups()[0];
 			Assert.That(new[] { popup.TextZagolovok, popup.TextMessage }, Is.EqualTo(new[] { "Заголовок", "Текст" }));
+			Assert.That(Popups()[1].Bottom, Is.EqualTo(popup.Top));
 			LinkLabel link = popup.Controls.OfType<LinkLabel>().Single();
 			Assert.That(Capture(() => typeof(LinkLabel).GetMethod("OnLinkClicked", Hidden).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) })),
 				Is.EqualTo("Событие: Tray1C, Ссылка, e1c://ссылка\n"));
 			Assert.That(popup.IsDisposed);
-			Run("ВсплывающееСообщение(\"Текст\", \"Заголовок\", 1, \"\")", "!пауза 1500");
+			Run("!пауза 1500");
 			Assert.That(Popups(), Is.Empty);
+			Assert.That(AddIn.countPopup, Is.EqualTo(0));
 		}
 
 		[Test]
