@@ -376,6 +376,11 @@ namespace Host1C
 				}
 				invoker.Invoke((MethodInvoker)(() =>
 				{
+					// The pop-ups still open run out their timeouts first.
+					while (Application.OpenForms.OfType<Drarolor.Popup>().Any())
+					{
+						platform.Run("!пауза 100");
+					}
 					platform.Close();
 					Application.Exit();
 				}));
