@@ -10,8 +10,6 @@ namespace Drarolor.Properties {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
@@ -20,55 +18,46 @@ namespace Drarolor.Properties {
                 return resourceMan;
             }
         }
-        
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
 
         internal static System.Drawing.Icon _1С_1 {
             get {
-                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_1", resourceCulture)));
+                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_1")));
             }
         }
 
         internal static System.Drawing.Icon _1С_2 {
             get {
-                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_2", resourceCulture)));
+                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_2")));
             }
         }
 
         internal static System.Drawing.Icon _1С_3 {
             get {
-                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_3", resourceCulture)));
+                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_3")));
             }
         }
 
         internal static System.Drawing.Icon _1С_4 {
             get {
-                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_4", resourceCulture)));
+                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_4")));
             }
         }
 
         internal static System.Drawing.Icon _1С_5 {
             get {
-                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_5", resourceCulture)));
+                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_5")));
             }
         }
 
         internal static System.Drawing.Icon _1С_6 {
             get {
-                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_6", resourceCulture)));
+                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_6")));
             }
         }
 
         internal static System.Drawing.Icon _1С_7 {
             get {
-                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_7", resourceCulture)));
+                return ((System.Drawing.Icon)(ResourceManager.GetObject("_1С_7")));
             }
         }
     }
