@@ -331,7 +331,7 @@ namespace Host1C
 		}
 
 		// Delivers a message to a subclassed handle, as Windows would.
-		public static void Send(IntPtr handle, int msg, int wParam)
+		private static void Send(IntPtr handle, int msg, int wParam)
 		{
 			NativeWindow window = NativeWindow.FromHandle(handle);
 			if (window != null)
@@ -351,7 +351,7 @@ namespace Host1C
 			ReleaseDC(handle, hdc);
 		}
 
-		public static string Text(IntPtr handle)
+		private static string Text(IntPtr handle)
 		{
 			System.Text.StringBuilder text = new System.Text.StringBuilder(GetWindowTextLength(handle) + 1);
 			GetWindowText(handle, text, text.Capacity);

@@ -159,7 +159,6 @@ int GetWindowPlacement(HWND h, WINDOWPLACEMENT *placement)
 	if (w == NULL)
 		return 0;
 	placement->showCmd = w->showCmd;
-	placement->rcNormal = w->rect;
 	return 1;
 }
 
