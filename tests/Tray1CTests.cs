@@ -246,7 +246,9 @@ namespace Drarolor.Tests
 		[Test]
 		public void ServiceMessages_PopUpOneAtATimeAndOpenTheWindowOnClick()
 		{
-			Run("ВыводитьСлужебныеСообщения = Истина", "!сообщить Первое", "!пауза 1500", "!сообщить Второе", "!сообщить Третье");
+			// The window is found first with no list in it: the search goes on until the list is there.
+			Assert.That(Run("!сообщить", "ВыводитьСлужебныеСообщения = Истина", "!пауза 1500"), Is.Empty);
+			Run("!сообщить Первое", "!пауза 1500", "!сообщить Второе", "!сообщить Третье");
 			Run("ВыводитьСлужебныеСообщения = Ложь", "СкрытьОкно()");
 			Popup popup = Popups().Single();
 			Assert.That(new[] { popup.TextZagolovok, popup.TextMessage.Trim() }, Is.EqualTo(new[] { "Служебные сообщения", "Первое\nВторое" }));

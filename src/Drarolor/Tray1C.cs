@@ -178,6 +178,10 @@ namespace Drarolor
 			// can be finalised now rather than later.
 			Ссылка = null;
 			this.УничтожитьОбъект1С();
+			// The icon leaves the tray and the timers stop with the add-in.
+			flash.Dispose();
+			showMessageWindow.Dispose();
+			notifyIcon.Dispose();
 			GC.Collect();
 			GC.WaitForPendingFinalizers();
 		}
@@ -991,9 +995,13 @@ namespace Drarolor
 		private void SetIcon()
 		{
 			// Builds the 16-pixel grey version shown on the "off" phase of a blink.
-			Image img = ImageEdit.GetGrayscaleImage(trayIcon.ToBitmap());
+			Bitmap bitmap = trayIcon.ToBitmap();
+			Image img = ImageEdit.GetGrayscaleImage(bitmap);
 
+			grayIcon?.Dispose();
 			grayIcon = ImageEdit.MakeIcon(img, 16, true);
+			img.Dispose();
+			bitmap.Dispose();
 		}
 
 		//Скрыть иконку
@@ -1068,8 +1076,13 @@ namespace Drarolor
 			}
 			messageWindow = new window(h);
 			List<IntPtr> list = window.GetChildWindows(h);
-			// The first child of the message window is wrapped; nothing here checks that the list
-			// has one.
+			// The first child of the message window is wrapped; until it has one, the timer goes on
+			// searching.
+			if (list.Count == 0)
+			{
+				messageWindow = null;
+				return;
+			}
 			nativeMessageWindow = new MessageWindow(this, new window(list[0]));
 		}
 
@@ -1295,7 +1308,7 @@ namespace Drarolor
 			IntPtr hdc = winapi.GetWindowDC(statusbarWindow.Handle);
 
 			Graphics gpx = Graphics.FromHdc(hdc);
-			Font fon = new Font("Timer New Roman", 8);
+			Font fon = new Font("Times New Roman", 8);
 			SizeF strSize = gpx.MeasureString(lang, fon);
 			// The text sits this many pixels left of the bar's right edge. For example, with a bar
 			// 800 wide, text 20 wide and padding 104, it is drawn at x = 676, with the separator
@@ -1306,8 +1319,11 @@ namespace Drarolor
 			{
 				padding = 80;
 			}
-			gpx.DrawString(lang, fon, new SolidBrush(Color.Black), statusbarWindow.Size.Width - strSize.Width - padding, 4);
-			gpx.DrawLine(new Pen(Color.FromArgb(197, 192, 179)), statusbarWindow.Size.Width - strSize.Width - 2 - padding, 0, statusbarWindow.Size.Width - strSize.Width - 2 - padding, statusbarWindow.Size.Height);
+			gpx.DrawString(lang, fon, Brushes.Black, statusbarWindow.Size.Width - strSize.Width - padding, 4);
+			Pen pen = new Pen(Color.FromArgb(197, 192, 179));
+			gpx.DrawLine(pen, statusbarWindow.Size.Width - strSize.Width - 2 - padding, 0, statusbarWindow.Size.Width - strSize.Width - 2 - padding, statusbarWindow.Size.Height);
+			pen.Dispose();
+			fon.Dispose();
 			gpx.Dispose();
 			// The DC was obtained with GetWindowDC and must be released for the same window
 			// handle.

@@ -111,6 +111,7 @@ namespace Host1C
 		private const int WM_SIZE = 0x0005, WM_PAINT = 0x000F, WM_INPUTLANGCHANGE = 0x0051;
 		public readonly IntPtr MainWindow, StatusBar;
 		public readonly object AddIn;
+		private IntPtr messageWindow;
 		private IntPtr messageList;
 
 		public Platform()
@@ -299,9 +300,18 @@ namespace Host1C
 					Send(StatusBar, WM_PAINT, 0);
 					break;
 				case "сообщить":
+					// With no text, only the window is opened, before the platform puts its list in it.
+					if (messageWindow == IntPtr.Zero)
+					{
+						messageWindow = User32.Create("V8Window", "Служебные сообщения", MainWindow);
+					}
+					if (rest == "")
+					{
+						break;
+					}
 					if (messageList == IntPtr.Zero)
 					{
-						messageList = User32.Create("V8List", "", User32.Create("V8Window", "Служебные сообщения", MainWindow));
+						messageList = User32.Create("V8List", "", messageWindow);
 					}
 					string text = Text(messageList);
 					SetWindowText(messageList, text == "" ? rest : text + "\n" + rest);
