@@ -1122,15 +1122,15 @@ namespace Drarolor
 			IntPtr hCurrentItem, hFirstInGroup;
 			IntPtr[] ItemArray = null;
 
-			if (hDlg != (IntPtr)0)
+			if (hDlg != IntPtr.Zero)
 			{
 				// Get first item on tab (group header).
 				hCurrentItem = winapi.GetNextDlgTabItem(hDlg,
-						 (IntPtr)0, false);
+						 IntPtr.Zero, false);
 
 				// Save handle as first in tab order.
 				hFirstInGroup = hCurrentItem;
-				if (hFirstInGroup != (IntPtr)0)
+				if (hFirstInGroup != IntPtr.Zero)
 				{
 					do
 					{
@@ -1196,9 +1196,8 @@ namespace Drarolor
 		{
 			inTray = false;
 			currentWindow.GetSizeandLocation();
-			// A showCmd of 3 is the Win32 "shown maximised" state. Such a window goes back to
-			// maximised; any other state is restored.
-			if (currentWindow.Placement.showCmd == 3)//Свернуто
+			// A window shown maximised goes back to maximised; any other state is restored.
+			if (currentWindow.Placement.showCmd == winapi.WindowShowStyle.ShowMaximized)//Развернуто
 			{
 				MaximizeWindow();
 			}
@@ -1315,7 +1314,7 @@ namespace Drarolor
 			// at x = 674.
 			int padding = 104;
 			currentWindow.GetSizeandLocation();
-			if (currentWindow.Placement.showCmd == 3)//Свернуто
+			if (currentWindow.Placement.showCmd == winapi.WindowShowStyle.ShowMaximized)//Развернуто
 			{
 				padding = 80;
 			}

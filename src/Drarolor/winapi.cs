@@ -29,7 +29,7 @@ namespace Drarolor
 		{
 			public int length;
 			public int flags;
-			public int showCmd;
+			public WindowShowStyle showCmd;
 			public int ptMinX, ptMinY, ptMaxX, ptMaxY;
 			public RECT rcNormalPosition;
 		}

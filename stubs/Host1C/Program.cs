@@ -325,7 +325,7 @@ namespace Host1C
 					WINDOWPLACEMENT placement = new WINDOWPLACEMENT();
 					GetWindowPlacement(MainWindow, ref placement);
 					Console.WriteLine("Окно: \"{0}\", видимо: {1}, состояние: {2}, миганий: {3}", Text(MainWindow),
-						User32.IsWindowVisible(MainWindow) ? "да" : "нет", placement.showCmd, User32.GetFlashCount(MainWindow));
+						User32.IsWindowVisible(MainWindow) ? "да" : "нет", (int)placement.showCmd, User32.GetFlashCount(MainWindow));
 					break;
 				case "пауза":
 					DateTime end = DateTime.Now.AddMilliseconds(int.Parse(rest));
