@@ -1057,10 +1057,10 @@ namespace Drarolor
 			}
 
 			//Ищем строку состояния
-			IntPtr hstatus = currentWindow.GetHandleChildWindow2("V8CommandBar");
+			IntPtr hstatus = currentWindow.GetHandleChildWindowByClass("V8CommandBar");
 			for (int i = 1; i <= 6; i++)
 			{
-				hstatus = currentWindow.GetHandleChildWindow2(hstatus, "V8CommandBar");
+				hstatus = currentWindow.GetHandleChildWindowByClass(hstatus, "V8CommandBar");
 			}
 			statusbarWindow = new window(hstatus);
 			statusbarNative = new StatusBarWindow(this, statusbarWindow);
@@ -1195,7 +1195,7 @@ namespace Drarolor
 		internal void OpenWindow()
 		{
 			inTray = false;
-			currentWindow.GetSizeandLocation();
+			currentWindow.GetSizeAndLocation();
 			// A window shown maximised goes back to maximised; any other state is restored.
 			if (currentWindow.Placement.showCmd == winapi.WindowShowStyle.ShowMaximized)//Развернуто
 			{
@@ -1313,7 +1313,7 @@ namespace Drarolor
 			// 800 wide, text 20 wide and padding 104, it is drawn at x = 676, with the separator
 			// at x = 674.
 			int padding = 104;
-			currentWindow.GetSizeandLocation();
+			currentWindow.GetSizeAndLocation();
 			if (currentWindow.Placement.showCmd == winapi.WindowShowStyle.ShowMaximized)//Развернуто
 			{
 				padding = 80;

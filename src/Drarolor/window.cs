@@ -12,7 +12,7 @@ namespace Drarolor
 	{
 		public IntPtr Handle { get; private set; }
 
-		//Положение окна; заполняется GetSizeandLocation
+		//Положение окна; заполняется GetSizeAndLocation
 		public winapi.WINDOWPLACEMENT Placement;
 
 		public window(IntPtr handle)
@@ -53,7 +53,7 @@ namespace Drarolor
 			return winapi.SetWindowText(Handle, text);
 		}
 
-		public void GetSizeandLocation()
+		public void GetSizeAndLocation()
 		{
 			Placement.length = Marshal.SizeOf(typeof(winapi.WINDOWPLACEMENT));
 			winapi.GetWindowPlacement(Handle, ref Placement);
@@ -77,13 +77,13 @@ namespace Drarolor
 		}
 
 		//Первое дочернее окно класса className
-		public IntPtr GetHandleChildWindow2(string className)
+		public IntPtr GetHandleChildWindowByClass(string className)
 		{
-			return GetHandleChildWindow2(IntPtr.Zero, className);
+			return GetHandleChildWindowByClass(IntPtr.Zero, className);
 		}
 
 		//Следующее после after дочернее окно класса className
-		public IntPtr GetHandleChildWindow2(IntPtr after, string className)
+		public IntPtr GetHandleChildWindowByClass(IntPtr after, string className)
 		{
 			return winapi.FindWindowEx(Handle, after, className, null);
 		}
