@@ -66,7 +66,7 @@ namespace Drarolor
 		/// before creating another.
 		/// </summary>
 		private Popup popupMessageWindow;
-		private Timer showMessageWindow;
+		private Timer messageWindowTimer;
 		private bool showMsgWindow;
 		//Используется во всех проках и функциях
 		internal bool inTray = false;
@@ -160,12 +160,12 @@ namespace Drarolor
 			flash.Tick += new System.EventHandler(this.flash_Tick);
 
 			//Таймер показа сообщений
-			showMessageWindow = new Timer
+			messageWindowTimer = new Timer
 			{
 				Interval = 1000
 			};
 			// Polls once a second for the service-message window until it is found.
-			showMessageWindow.Tick += new System.EventHandler(this.showMessageWindow_Tick);
+			messageWindowTimer.Tick += new System.EventHandler(this.messageWindowTimer_Tick);
 
 			//Получить текущее окно
 			this.GetCurrentWindow();
@@ -180,7 +180,7 @@ namespace Drarolor
 			this.УничтожитьОбъект1С();
 			// The icon leaves the tray and the timers stop with the add-in.
 			flash.Dispose();
-			showMessageWindow.Dispose();
+			messageWindowTimer.Dispose();
 			notifyIcon.Dispose();
 			GC.Collect();
 			GC.WaitForPendingFinalizers();
@@ -963,7 +963,7 @@ namespace Drarolor
 			{
 				showMsgWindow = value;
 				// The poll timer runs only while the option is on.
-				showMessageWindow.Enabled = showMsgWindow;
+				messageWindowTimer.Enabled = showMsgWindow;
 				if (!showMsgWindow)
 				{
 					return;
@@ -1101,7 +1101,7 @@ namespace Drarolor
 			popupMessageWindow.Show();
 		}
 
-		private void showMessageWindow_Tick(object sender, EventArgs e)
+		private void messageWindowTimer_Tick(object sender, EventArgs e)
 		{
 			// Stops searching once the window has been found.
 			if (messageWindow != null)
