@@ -13,7 +13,7 @@ public interface IErrorLog
 {
     void AddError(
         string pszPropName,
-        ref ExcepInfo pExepInfo
+        ref ExcepInfo pExcepInfo
         );
 }
 [

@@ -272,14 +272,14 @@ namespace Drarolor
 		/// </summary>
 		public void Raise1CException(string s)
 		{
-			ExcepInfo ExcepInfo = new ExcepInfo
+			ExcepInfo excepInfo = new ExcepInfo
 			{
 				wCode = 1004,
 				scode = 1,
 				bstrDescription = s,
 				bstrSource = c_AddinName
 			};
-			V8Data.ErrorLog.AddError(c_AddinName, ref ExcepInfo);
+			V8Data.ErrorLog.AddError(c_AddinName, ref excepInfo);
 
 		}
 		/// <summary>
@@ -1306,9 +1306,9 @@ namespace Drarolor
 
 			IntPtr hdc = winapi.GetWindowDC(statusbarWindow.Handle);
 
-			Graphics gpx = Graphics.FromHdc(hdc);
-			Font fon = new Font("Times New Roman", 8);
-			SizeF strSize = gpx.MeasureString(lang, fon);
+			Graphics graphics = Graphics.FromHdc(hdc);
+			Font font = new Font("Times New Roman", 8);
+			SizeF strSize = graphics.MeasureString(lang, font);
 			// The text sits this many pixels left of the bar's right edge. For example, with a bar
 			// 800 wide, text 20 wide and padding 104, it is drawn at x = 676, with the separator
 			// at x = 674.
@@ -1318,12 +1318,12 @@ namespace Drarolor
 			{
 				padding = 80;
 			}
-			gpx.DrawString(lang, fon, Brushes.Black, statusbarWindow.Size.Width - strSize.Width - padding, 4);
+			graphics.DrawString(lang, font, Brushes.Black, statusbarWindow.Size.Width - strSize.Width - padding, 4);
 			Pen pen = new Pen(Color.FromArgb(197, 192, 179));
-			gpx.DrawLine(pen, statusbarWindow.Size.Width - strSize.Width - 2 - padding, 0, statusbarWindow.Size.Width - strSize.Width - 2 - padding, statusbarWindow.Size.Height);
+			graphics.DrawLine(pen, statusbarWindow.Size.Width - strSize.Width - 2 - padding, 0, statusbarWindow.Size.Width - strSize.Width - 2 - padding, statusbarWindow.Size.Height);
 			pen.Dispose();
-			fon.Dispose();
-			gpx.Dispose();
+			font.Dispose();
+			graphics.Dispose();
 			// The DC was obtained with GetWindowDC and must be released for the same window
 			// handle.
 			winapi.ReleaseDC(statusbarWindow.Handle, hdc);
